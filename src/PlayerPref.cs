@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum pKey { Music, FX, Highscore, Coins }
-public enum pType { String, Int, Float }
-
 public class PlayerPref 
 {
 	private static Dictionary<string, PlayerPref> instances = new Dictionary<string, PlayerPref>();
