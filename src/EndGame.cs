@@ -49,9 +49,7 @@ public class EndGame : MonoBehaviour
 		// Coins from this run are saved once here; DoubleCoins adds the same amount a second time.
 		coins.i += scoreController.coins;
 
-		// Despite the name, this is the full anchor width, used as an offset on each side of the
-		// slider value.
-		halfAnchorCoin = coinImage.anchorMax.x - coinImage.anchorMin.x;
+		halfAnchorCoin = (coinImage.anchorMax.x - coinImage.anchorMin.x) / 2;
 
 		bigScoreText.text = Mathf.RoundToInt(scoreController.totalScore) + " Points";
 

@@ -87,6 +87,7 @@ public class PauseMenu : MonoBehaviour {
 		PlayerPrefs.SetFloat("fx_volume", FX.volume);
 
 		tricks.SetActive(true);
+		gameObject.SetActive(false);
 	}
 
 	public void MainMenu()

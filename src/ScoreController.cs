@@ -50,9 +50,7 @@ public class ScoreController : MonoBehaviour {
     void Start ()
     {
         coins = 0;
-        // Index 0 is read here but the multiplier starts at 1, so the first threshold is not the
-        // entry the multiplier would select.
-        scoreForNextMultiplier = scoreForMultipliers[0];
+        scoreForNextMultiplier = scoreForMultipliers[multiplier];
         score = 0;
         totalScore = 0;
         totalScoreText.text = "0";
