@@ -84,9 +84,8 @@ public static class Program
 	public static T Find<T>(bool hidden) where T : Component
 	{
 		foreach(GameObject go in Engine.objects)
-			if(hidden || go.activeInHierarchy)
-				if(go.GetComponent<T>() != null)
-					return go.GetComponent<T>();
+			if((hidden || go.activeInHierarchy) && go.GetComponent<T>() != null)
+				return go.GetComponent<T>();
 		return null;
 	}
 
@@ -103,12 +102,15 @@ public static class Program
 		{
 			if(!go.activeInHierarchy)
 				continue;
-			if(go.GetComponent<Text>() != null)
-				Console.WriteLine("  " + go.name + ": " + go.GetComponent<Text>().text + Shade(go.GetComponent<Text>().color));
-			if(go.GetComponent<Image>() != null && go.GetComponent<Image>().color.a > 0)
-				Console.WriteLine("  " + go.name + Shade(go.GetComponent<Image>().color));
-			if(go.GetComponent<Slider>() != null)
-				Console.WriteLine("  " + go.name + ": " + go.GetComponent<Slider>().value.ToString("0.00"));
+			Text text = go.GetComponent<Text>();
+			Image image = go.GetComponent<Image>();
+			Slider slider = go.GetComponent<Slider>();
+			if(text != null)
+				Console.WriteLine("  " + go.name + ": " + text.text + Shade(text.color));
+			if(image != null && image.color.a > 0)
+				Console.WriteLine("  " + go.name + Shade(image.color));
+			if(slider != null)
+				Console.WriteLine("  " + go.name + ": " + slider.value.ToString("0.00"));
 			if(go.GetComponent<PlacedItem>() != null)
 			{
 				coins += go.name == "Coin" ? 1 : 0;
