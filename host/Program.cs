@@ -4,6 +4,7 @@ using System;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public static class Program
 {
@@ -45,26 +46,26 @@ public static class Program
 		bool valued = words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 		if(valued != (Array.IndexOf(new string[] { "hold", "wait", "music", "fx" }, words[0]) >= 0) || words.Length > 2)
 			return false;
-		PauseMenu menu = Find<PauseMenu>(false);
+		PauseMenu menu = Object.FindObjectOfType<PauseMenu>();
 		switch(words[0])
 		{
-			case "play": Press(Find<StartGame>(false), "Play", s => s.PlayGame()); break;
+			case "play": Press(Object.FindObjectOfType<StartGame>(), "Play", s => s.PlayGame()); break;
 			case "hold":
 				Input.touching = true;
 				Input.mousePosition = new Vector3(Screen.width / 2f, value * Screen.height, 0);
 				break;
 			case "release": Input.touching = false; break;
 			case "wait": Engine.Frames(Mathf.RoundToInt(value * 60)); return true;
-			case "pause": Press(Find<PauseMenu>(true), "Pause", m => m.Pause()); break;
+			case "pause": Press(Find<PauseMenu>(), "Pause", m => m.Pause()); break;
 			case "resume": Press(menu, "Resume", m => m.Resume()); break;
 			case "restart": Press(menu, "Restart", m => m.Restart()); break;
 			case "menu": Press(menu, "Main menu", m => m.MainMenu()); break;
 			case "music": Press(menu, "Music volume", m => { m.musicVolume.value = value; m.ChangeMusicVolume(); }); break;
 			case "fx": Press(menu, "FX volume", m => { m.fxVolume.value = value; m.ChangeFXVolume(); }); break;
-			case "like": Press(Find<NowPlaying>(false), "Like", n => n.ToggleLikeTrack()); break;
-			case "next": Press(Find<NowPlaying>(false), "Next", n => n.PlayRandomNext()); break;
-			case "hide": Press(Find<NowPlaying>(false), "Hide", n => n.HideNowPlaying()); break;
-			case "double": Press(Find<EndGame>(false), "Double", e => e.DoubleCoins()); break;
+			case "like": Press(Object.FindObjectOfType<NowPlaying>(), "Like", n => n.ToggleLikeTrack()); break;
+			case "next": Press(Object.FindObjectOfType<NowPlaying>(), "Next", n => n.PlayRandomNext()); break;
+			case "hide": Press(Object.FindObjectOfType<NowPlaying>(), "Hide", n => n.HideNowPlaying()); break;
+			case "double": Press(Object.FindObjectOfType<EndGame>(), "Double", e => e.DoubleCoins()); break;
 			default: return false;
 		}
 		// A pressed button shows on the next frames; a scene load starts its scripts in the second.
@@ -80,11 +81,12 @@ public static class Program
 			onClick(script);
 	}
 
-	// The pause button sits on the running game's screen, so its menu may be hidden.
-	public static T Find<T>(bool hidden) where T : Component
+	// Looks at hidden objects too: the pause button sits on the running game's screen, so its
+	// menu may be hidden.
+	public static T Find<T>() where T : Component
 	{
 		foreach(GameObject go in Engine.objects)
-			if((hidden || go.activeInHierarchy) && go.GetComponent<T>() != null)
+			if(go.GetComponent<T>() != null)
 				return go.GetComponent<T>();
 		return null;
 	}
@@ -121,13 +123,13 @@ public static class Program
 		GameObject panel = GameObject.FindGameObjectWithTag("Now Playing");
 		if(panel != null)
 			Console.WriteLine("  now playing panel x: " + ((RectTransform)panel.transform).anchoredPosition.x.ToString("0"));
-		Player player = Find<Player>(false);
+		Player player = Object.FindObjectOfType<Player>();
 		if(player != null)
 		{
 			Vector3 at = player.transform.position;
 			Console.WriteLine("  rider at " + at.x.ToString("0.0") + ", " + at.y.ToString("0.0") + ", speed " + player.GetComponent<Rigidbody2D>().velocity.magnitude.ToString("0.0") + (player.onGround ? ", on the snow" : ", in the air"));
 		}
-		EdgeCollider2D snow = Find<EdgeCollider2D>(false);
+		EdgeCollider2D snow = Object.FindObjectOfType<EdgeCollider2D>();
 		if(snow != null)
 			Console.WriteLine("  slope points " + snow.points.Length + "; placed: " + coins + " coins, " + trees + " trees, " + rocks + " rocks");
 		Console.WriteLine("  time scale " + Time.timeScale.ToString("0.00"));

@@ -29,7 +29,7 @@ public class GameTests
 		Engine.Frame();
 	}
 
-	static T Find<T>() where T : Component { return Program.Find<T>(true); }
+	static T Find<T>() where T : Component { return Program.Find<T>(); }
 	static void Wait(float seconds) { Engine.Frames((int)(seconds * 60)); }
 	static Rigidbody2D Body { get { return Find<Player>().GetComponent<Rigidbody2D>(); } }
 
@@ -174,7 +174,7 @@ public class GameTests
 		ScoreController score = Find<ScoreController>();
 		Assert.Equal(1, score.coins);
 		Assert.Equal("1", score.coinsCountText.text);
-		Assert.Null(Program.Find<Coin>(false));
+		Assert.Null(Object.FindObjectOfType<Coin>());
 	}
 
 	[Fact]
