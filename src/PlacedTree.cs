@@ -5,6 +5,7 @@ public class PlacedTree : PlacedItem {
 	public float darknessRange;
 	private float defaultRotation;
 	public float rotationSpeed = 1;
+	private Material mat;
 
 	public override void Start ()
 	{
@@ -13,13 +14,19 @@ public class PlacedTree : PlacedItem {
 		MeshRenderer meshRend = GetComponent<MeshRenderer>();
 		// Copying the shared material lets each tree take its own shade without tinting the
 		// others.
-		Material mat = new Material(meshRend.sharedMaterial);
+		mat = new Material(meshRend.sharedMaterial);
 		// Darkness is 1 ± darknessRange, e.g. range 0.2 scales colour by 0.8 to 1.2.
 		float darkness = 1 + Random.Range(-darknessRange, darknessRange);
 		mat.color = new Color(mat.color.r * darkness, mat.color.g * darkness, mat.color.b * darkness, 1);
 		meshRend.material = mat;
 
 		defaultRotation = transform.rotation.eulerAngles.z;
+	}
+
+	void OnDestroy ()
+	{
+		// The copied material goes with the tree.
+		Destroy(mat);
 	}
 
 	public override void Update ()

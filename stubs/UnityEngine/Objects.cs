@@ -154,6 +154,9 @@ namespace UnityEngine
 			foreach(Transform child in transform.children.ToArray())
 				child.gameObject.Remove();
 			transform.SetParent(null, false);
+			foreach(Component c in components)
+				if(c is MonoBehaviour && ((MonoBehaviour)c).started)
+					Engine.Invoke((MonoBehaviour)c, "OnDestroy");
 			destroyed = true;
 			foreach(Component c in components)
 				c.destroyed = true;
