@@ -204,7 +204,7 @@ public class ScoreController : MonoBehaviour {
 
                 AddTrick("Rock Jump", 1000);
                 AddScore(1000);
-                rockJumpTimer = 1;
+                rockJumpTimer = rockJumpCooldown;
             }
             else
             {
