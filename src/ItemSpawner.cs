@@ -44,7 +44,7 @@ public class ItemSpawner : MonoBehaviour {
 				spawn.SetTimer();
 				
 				int index = Random.Range(0, spawn.prefabs.Length);
-				GameObject toSpawn = Instantiate(spawn.prefabs[index], transform.position, new Quaternion()) as GameObject;
+				GameObject toSpawn = Instantiate(spawn.prefabs[index], transform.position, new Quaternion());
 				toSpawn.SetActive(true);
 			}
 		}
