@@ -7,7 +7,7 @@ public class PlayerPref
 	/// <summary>
 	/// Order must match the pKey enum, since Create indexes this array by the enum value.
 	/// </summary>
-	private static string[] typeNames = new string[] {"music_volume", "fx_volume", "highscore", "coins"};
+	private static string[] keyNames = new string[] {"music_volume", "fx_volume", "highscore", "coins"};
 
 	private string key;
 
@@ -19,7 +19,7 @@ public class PlayerPref
 
 	public static PlayerPref Create(pKey key, pType type)
 	{
-		return Create(typeNames[(int)key], type);
+		return Create(keyNames[(int)key], type);
 	}
 
 	public static PlayerPref Create(string key, pType type)
