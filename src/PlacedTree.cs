@@ -35,7 +35,6 @@ public class PlacedTree : PlacedItem {
 
 		pos.y = snowCenterPos.transform.position.y + 100;
 		RaycastHit2D hit = Physics2D.Raycast(pos, Vector2.down, 1000, solids);
-		RaycastHit2D hitRight = Physics2D.Raycast(pos + Vector2.right, Vector2.down, 1000, solids);
 
 		if(hit.collider == null)
 		{
@@ -45,7 +44,6 @@ public class PlacedTree : PlacedItem {
 		else
 		{
 			Vector3 newPos = hit.point;
-			Vector2 normal = hit.normal;
 			newPos.z = transform.position.z;
 			transform.position = newPos;
 
