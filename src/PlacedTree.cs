@@ -49,7 +49,7 @@ public class PlacedTree : PlacedItem {
 
 			// Half way between the surface normal's angle and the tree's starting tilt, so trees
 			// lean only partly with the slope.
-			float newAngle = Mathf.LerpAngle(Mathf.Atan2(hit.normal.y, hit.normal.x) * 180f / Mathf.PI - 90f, defaultRotation, 0.5f);
+			float newAngle = Mathf.LerpAngle(Mathf.Atan2(hit.normal.y, hit.normal.x) * Mathf.Rad2Deg - 90f, defaultRotation, 0.5f);
 
 			transform.rotation = Quaternion.Euler (0, 0, Mathf.LerpAngle(transform.rotation.eulerAngles.z, newAngle, Time.deltaTime * rotationSpeed));
 		}
