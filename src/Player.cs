@@ -49,7 +49,7 @@ public class Player : MonoBehaviour {
 		RaycastHit2D hitRight = Physics2D.Raycast(pos2, Vector2.down, 1000, snow);
 
 		bool wasInAir = !onGround;
-		bool wasOnGround = onGround == true;
+		bool wasOnGround = onGround;
 
 		if(hit.collider == null || hitRight.collider == null)
 		{
@@ -77,8 +77,7 @@ public class Player : MonoBehaviour {
 				movement += Vector2.right * dotProduct * angleImpactUp * Time.deltaTime * 10;
 			}
 
-			Vector2 velocity = (hitRight.point-hit.point);
-			Vector2 realMovement = velocity.normalized;
+			Vector2 realMovement = (hitRight.point-hit.point).normalized;
 
 			// Keeps the speed but turns it along the surface between the two hits.
 			movement = movement.magnitude * realMovement;
