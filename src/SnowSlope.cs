@@ -44,7 +44,7 @@ public class SnowSlope : MonoBehaviour {
         float posYInput = Mathf.Lerp(lastInputPerc, defaultInput, returnToDefaultSpeed * Time.deltaTime);
         // Touches over UI elements are ignored so buttons don't also reshape the slope.
         if (Input.GetMouseButton(0) && !EventSystem.current.IsPointerOverGameObject())
-            posYInput = ((Input.mousePosition).y) / Screen.height;
+            posYInput = Input.mousePosition.y / Screen.height;
         posYInput = Mathf.Lerp(lastInputPerc, posYInput, Time.deltaTime * smoothing);
         posYInput = Mathf.Clamp(posYInput, minInput, maxInput);
         float maxMove = maxMovePerFrame * playerRB.velocity.x * Time.deltaTime;
